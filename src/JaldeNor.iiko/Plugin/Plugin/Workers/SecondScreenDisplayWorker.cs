@@ -1,0 +1,73 @@
+using System;
+using Awesome.Worker.Base;
+using Plugin.App.Interfaces;
+using Plugin.App.Models.Config;
+using Plugin.Sdk.Attributes;
+using Plugin.Sdk.Services;
+using Serilog;
+
+namespace Plugin.App.Workers
+{
+    [Precreation]
+    public class SecondScreenDisplayWorker : BaseWorker
+    {
+        private readonly RemoteConfigurationService<GuestScreenConfig> _configurationService;
+
+        private readonly IViewService _viewService;
+
+        private GuestScreenConfig _config;
+        private Wpf.ViewModels.GuestScreenViewModel _guestScreenVM;
+
+        public SecondScreenDisplayWorker(
+            RemoteConfigurationService<GuestScreenConfig> configurationService,
+            IViewService viewService,
+            ILogger logger) : base(nameof(SecondScreenDisplayWorker), TimeSpan.FromSeconds(10), logger)
+        {
+            _configurationService = configurationService;
+            _viewService = viewService;
+
+            Start();
+        }
+
+        public override void Elapsed()
+        {
+            _config = _configurationService.Get();
+
+            if (!_config.PluginEnabled || !_config.WebViewSettings.Enabled)
+            {
+                if (IsShown())
+                {
+                    CloseGuestScreen();
+                }
+
+                return;
+            }
+
+            if (!IsShown())
+            {
+                Logger.Information("Гостевой экран не отображен. Производится попытка запуска...");
+                ShowGuestScreen();
+            }
+        }
+
+        private void ShowGuestScreen()
+        {
+            try
+            {
+                _guestScreenVM = _viewService.ShowGuestScreen();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e, "Гостевой экран выдал ошибку: {ErMsg}.", e.Message);
+            }
+        }
+
+        private void CloseGuestScreen()
+        {
+            _guestScreenVM.Close();
+            _guestScreenVM = null;
+        }
+
+        private bool IsShown() => _guestScreenVM != null && _guestScreenVM.Dispatcher != null && !_guestScreenVM.Dispatcher.HasShutdownStarted;
+    }
+}
