@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using Plugin.App.Enums;
 using Plugin.App.Interfaces;
 using Plugin.App.Models.GuestScreen;
-using Plugin.Sdk.Enums;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Brd;
 using Resto.Front.Api.Data.Common;

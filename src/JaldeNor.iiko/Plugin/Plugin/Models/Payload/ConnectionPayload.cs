@@ -50,4 +50,13 @@ namespace Plugin.App.Models.Payload
         [JsonProperty("name")]
         public string Name { get; set; }
     }
+
+    public class PayloadRestaurantInfo
+    {
+        [JsonProperty("id")]
+        public Guid Id { get; set; }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+    }
 }

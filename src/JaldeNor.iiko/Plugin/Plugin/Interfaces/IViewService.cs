@@ -1,0 +1,13 @@
+using Plugin.App.Wpf.ViewModels;
+
+namespace Plugin.App.Interfaces
+{
+    public interface IViewService
+    {
+        void ShowGuestScreenConnection();
+
+        void ShowGuestScreenConfigurator();
+
+        GuestScreenViewModel ShowGuestScreen();
+    }
+}
