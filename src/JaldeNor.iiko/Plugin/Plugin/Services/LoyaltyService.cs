@@ -43,7 +43,7 @@ namespace Plugin.App.Services
         {
             var lexSettings = _configurationService.Get().LoyaltySettings;
 
-            if (lexSettings.LoyaltyEnabled)
+            if (!lexSettings.LoyaltyEnabled)
             {
                 return new LoyaltyData();
             }
