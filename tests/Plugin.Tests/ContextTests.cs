@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using System.Threading;
 using Autofac;
+using Plugin.App.FrontStandIn;
 using Plugin.App.Interfaces;
 using Plugin.App.Models.Config;
-using Plugin.App.Models.GuestScreen;
 using Xunit;
 
 namespace Plugin.App.Tests
@@ -34,6 +34,13 @@ namespace Plugin.App.Tests
             Front.Play(Front.Steps[3]);
             Front.Play(Front.Steps[4]);
             Assert.Equal("False Добро пожаловать! 3", $"{context.OrderOpened} {context.GreetingText} {changes}");
+
+            var next = new Order { Id = Guid.NewGuid(), Products = { new Line() } };
+            Front.Orders.Add(next);
+            Front.Play(Front.Steps[1]);
+            Front.Play(new Step { Open = next.Id });
+            Front.Play(new Step { Change = new Order { Id = next.Id } });
+            Assert.True(SpinWait.SpinUntil(() => context.Order.Id == next.Id, 5000));
         }
 
         [Fact]

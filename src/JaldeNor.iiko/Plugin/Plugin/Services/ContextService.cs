@@ -103,8 +103,9 @@ namespace Plugin.App.Services
                     return;
                 }
 
-                if (orderSubscription == null)
+                if (orderSubscription == null || GuestScreenContext.Order?.Id != screenWithOrder.Order.Id)
                 {
+                    orderSubscription?.Dispose();
                     _logger.Information("Начата работа с заказом {Num}:{Id}", screenWithOrder.Order.Number, screenWithOrder.Order.Id);
 
                     InitializeOrder();
@@ -162,6 +163,10 @@ namespace Plugin.App.Services
                 }
 
                 NotifyChanged();
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e, "Ошибка смены контекста заказа");
             }
             finally
             {
