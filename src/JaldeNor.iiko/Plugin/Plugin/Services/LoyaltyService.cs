@@ -88,7 +88,7 @@ namespace Plugin.App.Services
         private List<Recomendation> GetRecomendations(IOrder order)
         {
             var recomendations = new List<Recomendation>();
-            var recomendationsString = order.TryGetOrderExternalDataByKey("gs-recomendations");
+            var recomendationsString = order.TryGetOrderExternalDataByKey(RecomendationsKey);
 
             _logger.Debug("[GetRecomendations] Raw recomendations string: '" + recomendationsString + "'");
 
@@ -126,7 +126,7 @@ namespace Plugin.App.Services
 
         private int GetClientPointsAvailable(IOrder order)
         {
-            var value = order.TryGetOrderExternalDataByKey("gs-client-points-available");
+            var value = order.TryGetOrderExternalDataByKey(ClientPointsAvailableKey);
             if (!int.TryParse(value, out int result))
             {
                 return 0;
@@ -137,7 +137,7 @@ namespace Plugin.App.Services
 
         private int GetClientPointsTotal(IOrder order)
         {
-            var value = order.TryGetOrderExternalDataByKey("gs-client-points-total");
+            var value = order.TryGetOrderExternalDataByKey(ClientPointsTotalKey);
             if (!int.TryParse(value, out int result))
             {
                 return 0;
@@ -148,7 +148,7 @@ namespace Plugin.App.Services
 
         private int GetOrderPointsSpent(IOrder order)
         {
-            var value = order.TryGetOrderExternalDataByKey("gs-order-points-spent");
+            var value = order.TryGetOrderExternalDataByKey(OrderPointsSpentKey);
             if (!int.TryParse(value, out int result))
             {
                 return 0;
@@ -159,7 +159,7 @@ namespace Plugin.App.Services
 
         private int GetOrderPointsEarned(IOrder order)
         {
-            var value = order.TryGetOrderExternalDataByKey("gs-order-points-total");
+            var value = order.TryGetOrderExternalDataByKey(OrderPointsEarnedKey);
             if (!int.TryParse(value, out int result))
             {
                 return 0;
@@ -170,7 +170,7 @@ namespace Plugin.App.Services
 
         private int GetPromotionsApplied(IOrder order)
         {
-            var value = order.TryGetOrderExternalDataByKey("gs-promotions-applied");
+            var value = order.TryGetOrderExternalDataByKey(PromotionsAppliedKey);
             if (!int.TryParse(value, out int result))
             {
                 return 0;
