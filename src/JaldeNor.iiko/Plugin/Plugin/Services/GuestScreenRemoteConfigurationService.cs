@@ -39,7 +39,7 @@ namespace Plugin.App.Services
                 {
                     Enabled = true,
                     QRCodeExpirationTime = 5,
-                    Connections = new System.Collections.Generic.List<App.Models.Config.AppConnection>()
+                    Connections = new System.Collections.Generic.List<AppConnection>()
                 }
             };
         }
