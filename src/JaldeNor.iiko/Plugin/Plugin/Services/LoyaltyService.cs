@@ -41,9 +41,9 @@ namespace Plugin.App.Services
 
         public LoyaltyData GetLoyaltyContext(IOrder order)
         {
-            var lexSettings = _configurationService.Get().LoyaltySettings;
+            var loyaltySettings = _configurationService.Get().LoyaltySettings;
 
-            if (!lexSettings.LoyaltyEnabled)
+            if (!loyaltySettings.LoyaltyEnabled)
             {
                 return new LoyaltyData();
             }
@@ -58,18 +58,18 @@ namespace Plugin.App.Services
                 AnonymousImage = AnonymousImage,
             };
 
-            if (lexSettings.BonusSpendEnabled || lexSettings.BonusEarnEnabled)
+            if (loyaltySettings.BonusSpendEnabled || loyaltySettings.BonusEarnEnabled)
             {
                 loyaltyData.ClientPointsTotal = GetClientPointsTotal(order);
             }
 
-            if (lexSettings.BonusSpendEnabled)
+            if (loyaltySettings.BonusSpendEnabled)
             {
                 loyaltyData.OrderPointsSpent = GetOrderPointsSpent(order);
                 loyaltyData.ClientPointsAvailable = GetClientPointsAvailable(order);
             }
 
-            if (lexSettings.BonusEarnEnabled)
+            if (loyaltySettings.BonusEarnEnabled)
             {
                 loyaltyData.OrderPointsEarned = GetOrderPointsEarned(order);
             }
